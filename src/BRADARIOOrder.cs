@@ -3,7 +3,10 @@ using System.ComponentModel;
 using System.Collections.ObjectModel;
 using JSON.GTA.API.Contract;
 using System.Linq;
+using System.Collections.Specialized;
 using JSON.GTA.Logistics.BRADARIO.Properties;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace JSON.GTA.Logistics.BRADARIO
 {
@@ -38,6 +41,72 @@ namespace JSON.GTA.Logistics.BRADARIO
 
         }
 
+
+        /// <summary>
+        /// 提交订单：创建订单后交运，成功时把运单交回原引擎数据
+        /// </summary>
+        public void Submit()
+        {
+            if (Channel == null)
+            {
+                ErrorMessage = Resources.InvoiceChannel;
+                return;
+            }
+            string[] cusIdToken = new CusIdAndToken().CusIdToken;
+            CustomerUserID = cusIdToken[0];
+            CustomerID = cusIdToken[1];
+            JObject jResult = null;
+            if (string.IsNullOrEmpty(Order_ID))
+            {
+                var param = new
+                {
+                    customer_id = CustomerID,
+                    customer_userid = CustomerUserID,
+                    order_customerinvoicecode = CustomerInvoiceCode,
+                    product_id = Channel.Id,
+                    consignee_name = BuyerName,
+                    consignee_address = BuyerAddress,
+                    country = BuyerCountry?.Code,
+                    consignee_city = BuyerCity,
+                    consignee_state = BuyerState,
+                    consignee_postcode = BuyerPostCode,
+                    consignee_telephone = BuyerTelePhone,
+                    consignee_mobile = BuyerPhone,
+                    buyerid = BuyerID,
+                    weight = Weight,
+                    orderInvoiceParam = ContainProduct?.Select(p => new { invoice_title = p.InvoiceTitle, invoice_pcs = p.InvoicePcs, invoice_amount = p.InvoiceAmount, invoice_weight = p.InvoiceWeight, sku = p.Sku })
+                };
+                NameValueCollection nvc = new NameValueCollection();
+                nvc.Add("param", JsonConvert.SerializeObject(param));
+                jResult = Helper.CreateUrl(Helper.orderUrl, nvc);
+                if (IsAck(jResult))
+                {
+                    Order_ID = jResult.Value<string>("order_id");
+                    Epcode = jResult.Value<string>("tracking_number");
+                    ServeInvoiceCode = jResult.Value<string>("reference_number");
+                }
+            }
+            if (!string.IsNullOrEmpty(Order_ID))
+            {
+                NameValueCollection nvc = new NameValueCollection();
+                nvc.Add("customer_id", CustomerID);
+                nvc.Add("order_customerinvoicecode", CustomerInvoiceCode);
+                jResult = Helper.CreateUrl(Helper.PostOrderUrl, nvc);
+                if (IsAck(jResult))
+                {
+                    ErrorMessage = null;
+                    IsSubmitted = true;
+                    Source.Logistics = new LogisticsPackage { PostAccountId = Order_ID, TrackingNumber = Epcode };
+                    return;
+                }
+            }
+            ErrorMessage = jResult.Value<string>("message");
+        }
+
+        private static bool IsAck(JObject jResult)
+        {
+            return string.Compare(jResult["ack"].ToString(), "true", true) == 0;
+        }
 
         #region INotifyPropertyChanged
         [NonSerialized]

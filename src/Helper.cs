@@ -12,29 +12,33 @@ namespace JSON.GTA.Logistics.BRADARIO
     public static class Helper
     {
         /// <summary>
+        /// 服务器地址：环境变量BRADARIO_SERVER，未设置时为默认地址
+        /// </summary>
+        private static readonly string server = Environment.GetEnvironmentVariable("BRADARIO_SERVER") ?? "203.0.113.10";
+        /// <summary>
         /// 获取账户验证的URL地址
         /// </summary>
-        public static readonly string authAccount = "http://203.0.113.10:8082/selectAuth.htm";
+        public static readonly string authAccount = "http://" + server + ":8082/selectAuth.htm";
         /// <summary>
         /// 获取创建订单的URL地址
         /// </summary>
-        public static readonly string orderUrl = "http://203.0.113.10:8082/createOrderApi.htm";
+        public static readonly string orderUrl = "http://" + server + ":8082/createOrderApi.htm";
         /// <summary>
         /// 获取渠道的URL地址
         /// </summary>
-        public static readonly string ChannelsUrl = "http://203.0.113.10:8082/getProductList.htm";
+        public static readonly string ChannelsUrl = "http://" + server + ":8082/getProductList.htm";
         /// <summary>
         /// 获取发货订单的URL地址
         /// </summary>
-        public static readonly string PostOrderUrl = "http://203.0.113.10:8082/postOrderApi.htm";
+        public static readonly string PostOrderUrl = "http://" + server + ":8082/postOrderApi.htm";
         /// <summary>
         /// 获取打印标签URL地址
         /// </summary>
-        public static readonly string printUrl = "http://203.0.113.10/order/FastRpt/PDF_NEW.aspx";
+        public static readonly string printUrl = "http://" + server + "/order/FastRpt/PDF_NEW.aspx";
         /// <summary>
         /// 获取渠道标签类型URL地址
         /// </summary>
-        public static readonly string GetPrintLabelType = "http://203.0.113.10:8082/selectLabelType.htm";
+        public static readonly string GetPrintLabelType = "http://" + server + ":8082/selectLabelType.htm";
 
 
         /// <summary>

@@ -1,3 +1,4 @@
+using System.Linq;
 using JSON.GTA.API.Contract;
 using JSON.GTA.ControlLibrary;
 using System.Windows;
@@ -14,6 +15,16 @@ namespace JSON.GTA.Logistics.BRADARIO
         public string PostAccountName { get; set; }
         public string PostAccountAddress { get; set; }
         public string ReturnPostOffice { get; set; }
+
+        /// <summary>
+        /// 从服务器获取渠道列表
+        /// </summary>
+        public static BRADARIOChannel[] GetChannels()
+        {
+            return JArray.Parse(Helper.DowmloadResponse(Helper.ChannelsUrl))
+                .Select(p => new BRADARIOChannel { Id = p.Value<string>("product_id"), Name = p.Value<string>("product_shortname") })
+                .ToArray();
+        }
     }
 
     public class CusIdAndToken
