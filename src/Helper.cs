@@ -109,7 +109,7 @@ namespace JSON.GTA.Logistics.BRADARIO
                             uriBuilder.Append("?");
                         else
                             uriBuilder.Append("&");
-                        uriBuilder.AppendFormat("{0}={1}", HttpUtility.UrlEncodeUnicode(datas.Keys[i]), HttpUtility.UrlEncodeUnicode(datas[i]));
+                        uriBuilder.AppendFormat("{0}={1}", HttpUtility.UrlEncode(datas.Keys[i]), HttpUtility.UrlEncode(datas[i]));
 
                     }
                 }

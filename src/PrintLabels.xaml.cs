@@ -31,6 +31,8 @@ namespace JSON.GTA.Logistics.BRADARIO
         private void Build_Click(object sender, RoutedEventArgs e)
         {
             PrintLabelType type = labelSize.SelectedItem as PrintLabelType;
+            if (type == null)
+                return;
             _viewModel.Print(type, string.Join(",", printIds));
             DialogResult = true;
         }

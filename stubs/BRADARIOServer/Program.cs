@@ -1,8 +1,7 @@
 // Stand-in for the BRADARIO logistics server, which can't be had here: it answers the endpoints the plug-in calls
 // (shared/bradario-api.md) on 127.0.0.1, the API on port 8082 and the label page on port 80.
 // Accounts, channels and label formats come from data.json beside it; created orders are kept in memory.
-// Helper sends every parameter in the query string, encoded with UrlEncodeUnicode (%uXXXX), which HttpUtility decodes;
-// System.Uri on the way escapes the % of each %uXXXX to %25, which is undone first.
+// Helper sends every parameter in the query string, percent-encoded as UTF-8, which the server decodes as a standard one does.
 using System.Collections.Specialized;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -16,7 +15,13 @@ var app = WebApplication.Create(args);
 app.Urls.Add("http://127.0.0.1:8082");
 app.Urls.Add("http://127.0.0.1:80");
 
-NameValueCollection Query(HttpContext context) => HttpUtility.ParseQueryString((context.Request.QueryString.Value ?? "").Replace("%25u", "%u"));
+NameValueCollection Query(HttpContext context)
+{
+    var query = new NameValueCollection();
+    foreach (var pair in context.Request.Query)
+        query.Add(pair.Key, pair.Value);
+    return query;
+}
 string Text(JsonNode node, string name) => node?[name]?.ToString();
 IResult Reply(JsonNode reply) => Results.Text(reply.ToJsonString(), "application/json; charset=utf-8");
 IResult Refuse(string message) => Reply(new JsonObject { ["ack"] = "false", ["message"] = message });

@@ -107,7 +107,7 @@ namespace JSON.GTA.Logistics.BRADARIO.Tests
 
             JToken label = JArray.Parse(Helper.DowmloadResponse(Helper.GetPrintLabelType)).Last();
             string page = Helper.DowmloadResponse(string.Format("{0}?Format={1}&PrintType={2}&order_id={3}", Helper.printUrl, label.Value<string>("format_path"), label.Value<string>("print_type"), host.Logistics.PostAccountId));
-            foreach (string text in new[] { order.Epcode, "张三", "US", order.Channel.Name, "Shirt", "SKU-2", label.Value<string>("format_name"), ", handed over" })
+            foreach (string text in new[] { order.Epcode, "张三", "1 Main St", "US", order.Channel.Name, "Shirt", "SKU-2", label.Value<string>("format_name"), ", handed over" })
                 Assert.Contains(text, page);
         }
 
