@@ -16,7 +16,7 @@ namespace JSON.GTA.Logistics.BRADARIO
         public BRADARIOOrder(LogisticsOrder2 order)
         {
             if (order == null)
-                throw new ArgumentNullException("data");
+                throw new ArgumentNullException("order");
             this.Source = order;
             reset();
         }
@@ -78,7 +78,7 @@ namespace JSON.GTA.Logistics.BRADARIO
                 };
                 NameValueCollection nvc = new NameValueCollection();
                 nvc.Add("param", JsonConvert.SerializeObject(param));
-                jResult = Helper.CreateUrl(Helper.orderUrl, nvc);
+                jResult = Helper.Request(Helper.orderUrl, nvc);
                 if (IsAck(jResult))
                 {
                     Order_ID = jResult.Value<string>("order_id");
@@ -91,7 +91,7 @@ namespace JSON.GTA.Logistics.BRADARIO
                 NameValueCollection nvc = new NameValueCollection();
                 nvc.Add("customer_id", CustomerID);
                 nvc.Add("order_customerinvoicecode", CustomerInvoiceCode);
-                jResult = Helper.CreateUrl(Helper.PostOrderUrl, nvc);
+                jResult = Helper.Request(Helper.PostOrderUrl, nvc);
                 if (IsAck(jResult))
                 {
                     ErrorMessage = null;

@@ -18,7 +18,7 @@ namespace JSON.GTA.Logistics.BRADARIO
         /// <summary>
         /// 获取账户验证的URL地址
         /// </summary>
-        public static readonly string authAccount = "http://" + server + ":8082/selectAuth.htm";
+        public static readonly string authAccountUrl = "http://" + server + ":8082/selectAuth.htm";
         /// <summary>
         /// 获取创建订单的URL地址
         /// </summary>
@@ -38,7 +38,7 @@ namespace JSON.GTA.Logistics.BRADARIO
         /// <summary>
         /// 获取渠道标签类型URL地址
         /// </summary>
-        public static readonly string GetPrintLabelType = "http://" + server + ":8082/selectLabelType.htm";
+        public static readonly string PrintLabelTypeUrl = "http://" + server + ":8082/selectLabelType.htm";
 
 
         /// <summary>
@@ -56,14 +56,14 @@ namespace JSON.GTA.Logistics.BRADARIO
             return jResult;
         }
         /// <summary>
-        /// 生成URL地址
+        /// 带参数请求URL地址并返回解析后的结果
         /// </summary>
         /// <param name="url">初始化URL</param>
         /// <param name="datas">添加需要的参数</param>
         /// <returns>JObject对象</returns>
-        public static JObject CreateUrl(string url, NameValueCollection datas)
+        public static JObject Request(string url, NameValueCollection datas)
         {
-            JObject jResult = JObject.Parse(DowmloadResponse(BuildUri(url, datas)));
+            JObject jResult = JObject.Parse(DownloadResponse(BuildUri(url, datas)));
             JToken jType;
             jType = jResult["ack"];
             if (jType == null)
@@ -76,7 +76,7 @@ namespace JSON.GTA.Logistics.BRADARIO
         /// </summary>
         /// <param name="Uri"></param>
         /// <returns></returns>
-        public static string DowmloadResponse(string Uri)
+        public static string DownloadResponse(string Uri)
         {
             string requestString = null;
             WebRequest req = WebRequest.Create(Uri);

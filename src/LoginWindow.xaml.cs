@@ -71,7 +71,7 @@ namespace JSON.GTA.Logistics.BRADARIO
             NameValueCollection nvc = new NameValueCollection();
             nvc.Add("username", userName);
             nvc.Add("password", userPassword);
-            JObject jResult = Helper.CreateUrl(Helper.authAccount, nvc);
+            JObject jResult = Helper.Request(Helper.authAccountUrl, nvc);
             if (string.Compare(jResult["ack"].ToString(), "true", true) == 0)
             {
                 string[] strData = LogisticsClientHelper.Read(LogisticsCompany.BRADARIO);

@@ -21,7 +21,7 @@ namespace JSON.GTA.Logistics.BRADARIO
         /// </summary>
         public static BRADARIOChannel[] GetChannels()
         {
-            return JArray.Parse(Helper.DowmloadResponse(Helper.ChannelsUrl))
+            return JArray.Parse(Helper.DownloadResponse(Helper.ChannelsUrl))
                 .Select(p => new BRADARIOChannel { Id = p.Value<string>("product_id"), Name = p.Value<string>("product_shortname") })
                 .ToArray();
         }

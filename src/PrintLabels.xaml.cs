@@ -21,10 +21,10 @@ namespace JSON.GTA.Logistics.BRADARIO
         private string[] printIds;
         private PrintLabelViewModel _viewModel;
 
-        public PrintLabels(string[] trackings)
+        public PrintLabels(string[] orderIds)
         {
             InitializeComponent();
-            printIds = trackings;
+            printIds = orderIds;
             DataContext = _viewModel=new PrintLabelViewModel();
         }
         //打印按钮事件
@@ -92,7 +92,7 @@ namespace JSON.GTA.Logistics.BRADARIO
                 List<PrintLabelType> list = new List<PrintLabelType>();
                 try
                 {
-                    JArray jRes = JArray.Parse(Helper.DowmloadResponse(Helper.GetPrintLabelType));
+                    JArray jRes = JArray.Parse(Helper.DownloadResponse(Helper.PrintLabelTypeUrl));
                     for (int i = 0; i < jRes.Count; i++)
                     {
                         PrintLabelType type = new PrintLabelType();

@@ -62,7 +62,7 @@ namespace JSON.GTA.Logistics.BRADARIO.Tests
             NameValueCollection nvc = new NameValueCollection();
             nvc.Add("username", "demo");
             nvc.Add("password", password);
-            return Helper.CreateUrl(Helper.authAccount, nvc);
+            return Helper.Request(Helper.authAccountUrl, nvc);
         }
 
         // Signs in and saves the account as LoginWindow does.
@@ -105,8 +105,8 @@ namespace JSON.GTA.Logistics.BRADARIO.Tests
             Assert.Equal(order.Order_ID, host.Logistics.PostAccountId);
             Assert.Equal(order.Epcode, host.Logistics.TrackingNumber);
 
-            JToken label = JArray.Parse(Helper.DowmloadResponse(Helper.GetPrintLabelType)).Last();
-            string page = Helper.DowmloadResponse(string.Format("{0}?Format={1}&PrintType={2}&order_id={3}", Helper.printUrl, label.Value<string>("format_path"), label.Value<string>("print_type"), host.Logistics.PostAccountId));
+            JToken label = JArray.Parse(Helper.DownloadResponse(Helper.PrintLabelTypeUrl)).Last();
+            string page = Helper.DownloadResponse(string.Format("{0}?Format={1}&PrintType={2}&order_id={3}", Helper.printUrl, label.Value<string>("format_path"), label.Value<string>("print_type"), host.Logistics.PostAccountId));
             foreach (string text in new[] { order.Epcode, "张三", "1 Main St", "US", order.Channel.Name, "Shirt", "SKU-2", label.Value<string>("format_name"), ", handed over" })
                 Assert.Contains(text, page);
         }
