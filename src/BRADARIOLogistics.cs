@@ -37,14 +37,7 @@ namespace JSON.GTA.Logistics.BRADARIO
                 ordersList.Add(lp.PostAccountId);
             }
             PrintLabels print = new PrintLabels(ordersList.ToArray());
-            ordersList.Clear();
-            if (print.ShowDialog()==true)
-            {
-                return true;
-            }
-            else
-                return false;
-       
+            return print.ShowDialog() == true;
         }
 
         public void Dispose()

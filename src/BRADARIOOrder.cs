@@ -36,7 +36,7 @@ namespace JSON.GTA.Logistics.BRADARIO
             Remark = Source.Remark;//定单备注
             if (Source.Products != null && Source.Products.Count() > 0)
             {
-                ContainProduct = new ObservableCollection<OrderProduct>(Source.Products.Select(p => new OrderProduct(p)).ToArray());//海关报关信息
+                ContainProduct = new ObservableCollection<OrderProduct>(Source.Products.Select(p => new OrderProduct(p)));//海关报关信息
             }
 
         }

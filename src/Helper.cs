@@ -49,9 +49,7 @@ namespace JSON.GTA.Logistics.BRADARIO
         static public JObject GetResult(string datas)
         {
             JObject jResult = JObject.Parse(datas);
-            JToken jType;
-            jType = jResult["ack"];
-            if (jType == null)
+            if (jResult["ack"] == null)
                 throw new Exception(Lang.ApiUnknownExceptionMessage);
             return jResult;
         }
@@ -64,9 +62,7 @@ namespace JSON.GTA.Logistics.BRADARIO
         public static JObject Request(string url, NameValueCollection datas)
         {
             JObject jResult = JObject.Parse(DownloadResponse(BuildUri(url, datas)));
-            JToken jType;
-            jType = jResult["ack"];
-            if (jType == null)
+            if (jResult["ack"] == null)
                 throw new Exception(Lang.ApiUnknownExceptionMessage);
             return jResult;
 
@@ -101,17 +97,14 @@ namespace JSON.GTA.Logistics.BRADARIO
             if (datas != null && datas.Count > 0)
             {
                 StringBuilder uriBuilder = new StringBuilder(uri);
-                if (datas != null && datas.Count > 0)
+                for (int i = 0; i < datas.Count; i++)
                 {
-                    for (int i = 0; i < datas.Count; i++)
-                    {
-                        if (i == 0)
-                            uriBuilder.Append("?");
-                        else
-                            uriBuilder.Append("&");
-                        uriBuilder.AppendFormat("{0}={1}", HttpUtility.UrlEncode(datas.Keys[i]), HttpUtility.UrlEncode(datas[i]));
+                    if (i == 0)
+                        uriBuilder.Append("?");
+                    else
+                        uriBuilder.Append("&");
+                    uriBuilder.AppendFormat("{0}={1}", HttpUtility.UrlEncode(datas.Keys[i]), HttpUtility.UrlEncode(datas[i]));
 
-                    }
                 }
                 return uriBuilder.ToString();
             }

@@ -17,11 +17,10 @@ namespace JSON.GTA.Logistics.BRADARIO
         public LoginWindow()
         {
             InitializeComponent();
-            CusIdAndToken c = new CusIdAndToken();
-            string[] s=c.CusIdToken;
-            if (s != null && s.Length >= 3)
+            string[] cusIdToken = new CusIdAndToken().CusIdToken;
+            if (cusIdToken != null && cusIdToken.Length >= 3)
             {
-                userId.Text = s[2];
+                userId.Text = cusIdToken[2];
             }
             if (string.IsNullOrWhiteSpace(userId.Text))
             {
@@ -96,11 +95,7 @@ namespace JSON.GTA.Logistics.BRADARIO
         {
             if (ApplicationExt.IsUIThread(Application.Current))
             {
-                bool? result = new LoginWindow().ShowDialog();
-                if (result != true)
-                    return false;
-                return result == true;
-               
+                return new LoginWindow().ShowDialog() == true;
             }
             else
                 //Invoke方法用于在拥有此控件的基础窗口句柄的线程上执行指定的委托
