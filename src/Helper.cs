@@ -61,11 +61,7 @@ namespace JSON.GTA.Logistics.BRADARIO
         /// <returns>JObject对象</returns>
         public static JObject Request(string url, NameValueCollection datas)
         {
-            JObject jResult = JObject.Parse(DownloadResponse(BuildUri(url, datas)));
-            if (jResult["ack"] == null)
-                throw new Exception(Lang.ApiUnknownExceptionMessage);
-            return jResult;
-
+            return GetResult(DownloadResponse(BuildUri(url, datas)));
         }
         /// <summary>
         /// 发送请求并返回string
